@@ -45,6 +45,7 @@ namespace SkyStats
             // The logon checkbox mirrors whether a SkyStats value exists under the current user's
             // Run key.
             this.Logon.IsChecked = hklm.GetValue("SkyStats") != null;
+            hklm.Close();
 
             List<IPAddress> gateways = new List<IPAddress>();
 
@@ -55,8 +56,8 @@ namespace SkyStats
                     try { gateways.Add(nic.GetIPProperties().GatewayAddresses.FirstOrDefault().Address); }
                     catch {}
 
-            // With no gateway found this throws, so the window never opens.
-            this.IP = gateways.FirstOrDefault().ToString();
+            // With no gateway found IP stays null, and Window_Loaded reports it and closes.
+            this.IP = gateways.FirstOrDefault()?.ToString();
         }
 
         private String GetExeDir()
@@ -68,6 +69,8 @@ namespace SkyStats
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            if(IP == null) { MessageBox.Show("No router found: no network interface that is up has a gateway.", "Error", MessageBoxButton.OK, MessageBoxImage.Error); this.Close(); return; }
+
             RunClient(false);
         }
 
@@ -76,7 +79,8 @@ namespace SkyStats
             // Only the repeat polls pass true; the first load from Window_Loaded starts at once.
             if((bool)o) Thread.Sleep(new TimeSpan(0, 0, 3));
 
-            client.DownloadStringAsync( new Uri("http://" + IP + "/sky_system.html") );
+            // UriBuilder puts an IPv6 gateway in brackets, as a URI's host needs.
+            client.DownloadStringAsync( new UriBuilder("http", IP, -1, "/sky_system.html").Uri );
         }
 
         private void client_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
@@ -181,6 +185,7 @@ namespace SkyStats
             hklm = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
 
             hklm.SetValue("SkyStats", GetExeDir());
+            hklm.Close();
         }
 
         private void Logon_Unchecked(object sender, RoutedEventArgs e)
@@ -190,6 +195,7 @@ namespace SkyStats
 
             // Throws if the value is already absent.
             hklm.DeleteValue("SkyStats");
+            hklm.Close();
         }
     }
 
