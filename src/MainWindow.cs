@@ -39,13 +39,12 @@ namespace SkyStats
             this.Top = Properties.Settings.Default.Position.Y;
             this.Left = Properties.Settings.Default.Position.X;
 
-            Microsoft.Win32.RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser;
-            hklm = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false);
+            Microsoft.Win32.RegistryKey runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false);
 
             // The logon checkbox mirrors whether a SkyStats value exists under the current user's
             // Run key.
-            this.Logon.IsChecked = hklm.GetValue("SkyStats") != null;
-            hklm.Close();
+            this.Logon.IsChecked = runKey.GetValue("SkyStats") != null;
+            runKey.Close();
 
             List<IPAddress> gateways = new List<IPAddress>();
 
@@ -181,21 +180,19 @@ namespace SkyStats
 
         private void Logon_Checked(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser;
-            hklm = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            Microsoft.Win32.RegistryKey runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
 
-            hklm.SetValue("SkyStats", GetExeDir());
-            hklm.Close();
+            runKey.SetValue("SkyStats", GetExeDir());
+            runKey.Close();
         }
 
         private void Logon_Unchecked(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser;
-            hklm = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            Microsoft.Win32.RegistryKey runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
 
             // Throws if the value is already absent.
-            hklm.DeleteValue("SkyStats");
-            hklm.Close();
+            runKey.DeleteValue("SkyStats");
+            runKey.Close();
         }
     }
 
