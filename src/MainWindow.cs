@@ -59,10 +59,8 @@ namespace SkyStats
             this.IP = gateways.FirstOrDefault()?.ToString();
         }
 
-        private String GetExeDir()
+        private String GetExePath()
         {
-            // Returns the full executable path, not a directory; callers take GetDirectoryName
-            // themselves.
             return System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
         }
 
@@ -103,7 +101,7 @@ namespace SkyStats
                 match = rx.Match(result);
                 // When neither layout matches, the raw page is written beside the executable,
                 // replacing any earlier copy, and the window closes.
-                if(!match.Success) { MessageBox.Show("I can't process the results from this page, please give Sam the HTML page in the application folder", "Error Processing Page", MessageBoxButton.OK, MessageBoxImage.Error); if(File.Exists(Path.Combine(Path.GetDirectoryName( GetExeDir() ), "sky_system.html"))) File.Delete(Path.Combine(Path.GetDirectoryName( GetExeDir() ), "sky_system.html")); var writer = File.CreateText(Path.Combine(Path.GetDirectoryName( GetExeDir() ), "sky_system.html")); writer.Write(result); writer.Close(); this.Close(); return; }
+                if(!match.Success) { MessageBox.Show("I can't process the results from this page, please give Sam the HTML page in the application folder", "Error Processing Page", MessageBoxButton.OK, MessageBoxImage.Error); if(File.Exists(Path.Combine(Path.GetDirectoryName( GetExePath() ), "sky_system.html"))) File.Delete(Path.Combine(Path.GetDirectoryName( GetExePath() ), "sky_system.html")); var writer = File.CreateText(Path.Combine(Path.GetDirectoryName( GetExePath() ), "sky_system.html")); writer.Write(result); writer.Close(); this.Close(); return; }
             }
 
 
@@ -182,7 +180,7 @@ namespace SkyStats
         {
             Microsoft.Win32.RegistryKey runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
 
-            runKey.SetValue("SkyStats", GetExeDir());
+            runKey.SetValue("SkyStats", GetExePath());
             runKey.Close();
         }
 
