@@ -71,10 +71,10 @@ namespace SkyStats
             RunClient(false);
         }
 
-        private void RunClient(object o)
+        private void RunClient(object wait)
         {
             // Only the repeat polls pass true; the first load from Window_Loaded starts at once.
-            if((bool)o) Thread.Sleep(new TimeSpan(0, 0, 3));
+            if((bool)wait) Thread.Sleep(new TimeSpan(0, 0, 3));
 
             // UriBuilder puts an IPv6 gateway in brackets, as a URI's host needs.
             client.DownloadStringAsync( new UriBuilder("http", IP, -1, "/sky_system.html").Uri );
@@ -108,7 +108,7 @@ namespace SkyStats
             if(failed == 0)
             {
                 rx = new Regex(@"var wanSts = '.+'");
-                var match_ = rx.Match(result);
+                var match_wan = rx.Match(result);
 
                 rx = new Regex(@"Connection Speed(.|\r\n)*</tr>");
                 var match_speed = rx.Match(result);
@@ -122,7 +122,7 @@ namespace SkyStats
                 // The dslSts value is underscore-separated; fields 3 and 4 are read as attenuation
                 // and 5 and 6 as noise, down then up.
                 var stats = match.Value.Replace("var dslSts = '", "").Replace("'", "").Split('_');
-                var dslSts = match_.Value.Split('_');
+                var wanSts = match_wan.Value.Split('_');
 
                 this._Rows.Clear();
                 this._Rows.Add(new Row { Name="Speed", Down=speed[1].Replace("k", " k").Trim(), Up=speed[2].Replace("k", " k").Trim() });
@@ -132,7 +132,7 @@ namespace SkyStats
                 rx = new Regex(@"<strong>System Up Time:</strong> .*</p>");
                 // Remove(0,14) and Remove(9,9) are fixed offsets into the matched "System Up Time"
                 // markup, so any change in that markup shifts the text shown.
-                this.uptime.Text = rx.Match(result).Value.Remove(0,14).Remove(9, 9).Replace("</p>", "") + "\nWAN Up Time: " + dslSts[6].Remove(dslSts[6].Length -1);
+                this.uptime.Text = rx.Match(result).Value.Remove(0,14).Remove(9, 9).Replace("</p>", "") + "\nWAN Up Time: " + wanSts[6].Remove(wanSts[6].Length -1);
 
             } else { 
 
